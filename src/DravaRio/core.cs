@@ -587,6 +587,7 @@ namespace DravaRio
                             prg.Value = (int)p;
                             System.IO.Directory.Delete(dss[i]);
                             dss.RemoveAt(i);
+                            i--;
                             Application.DoEvents();
                             System.Threading.Thread.Sleep(10);
                         }
