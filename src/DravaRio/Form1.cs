@@ -124,6 +124,7 @@ namespace DravaRio {
             this.button2.Size = new System.Drawing.Size(75, 23);
             this.button2.TabIndex = 3;
             this.button2.Text = "Download";
+            this.button2.Click += new System.EventHandler(this.button2_Click);
             // 
             // button3
             // 
@@ -132,6 +133,7 @@ namespace DravaRio {
             this.button3.Size = new System.Drawing.Size(75, 23);
             this.button3.TabIndex = 4;
             this.button3.Text = "Stop";
+            this.button3.Click += new System.EventHandler(this.button3_Click);
             // 
             // button4
             // 
@@ -273,6 +275,25 @@ namespace DravaRio {
                     textBox1.Text = fbd.SelectedPath;
                 }
             }
+        }
+
+        // 製品のデータをダウンロードして作業フォルダに解凍する
+        internal bool download() {
+            cor.downstop = false;
+            string f = workdir() + "\\" + lic.licdir;
+            return cor.getrvmx(f, lic.adddir) && File.Exists(f);
+        }
+
+        private void button2_Click(object sender, EventArgs e) {
+            if (download()) {
+                if (cor.jp) { MessageBox.Show("ダウンロードしました"); } else { MessageBox.Show("Download completed"); }
+            } else {
+                if (cor.jp) { MessageBox.Show("ダウンロードできませんでした", "エラー", MessageBoxButtons.OK, MessageBoxIcon.Error); } else { MessageBox.Show("Download failed", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error); }
+            }
+        }
+
+        private void button3_Click(object sender, EventArgs e) {
+            cor.downstop = true;
         }
 
         private void button5_Click(object sender, EventArgs e) {

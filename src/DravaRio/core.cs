@@ -801,6 +801,7 @@ namespace DravaRio
         {
             if (downstop)
             {
+                ((WebClient)sender).CancelAsync();
                 sw.Reset();
                 try
                 {

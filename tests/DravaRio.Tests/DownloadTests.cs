@@ -1,0 +1,94 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.IO.Compression;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+namespace DravaRio.Tests {
+    // stubs/download-server.py on a free port, serving a folder that the tests fill
+    public sealed class Server : IDisposable {
+        internal readonly string dir = Util.newdir();
+        internal readonly int port;
+        private readonly Process proc;
+
+        public Server() {
+            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            string py = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/download-server.py"));
+            proc = Process.Start(new ProcessStartInfo("python3", "\"" + py + "\" \"" + dir + "\" " + port) { UseShellExecute = false });
+            for (int i = 0; i < 100; i++) {
+                try {
+                    using (new TcpClient("127.0.0.1", port)) { return; }
+                } catch (SocketException) {
+                    Thread.Sleep(100);
+                }
+            }
+        }
+
+        public void Dispose() {
+            proc.Kill();
+        }
+    }
+
+    public class DownloadTests : IClassFixture<Server> {
+        private readonly Server srv;
+
+        public DownloadTests(Server srv) {
+            this.srv = srv;
+        }
+
+        // the main window behind the licence check, as getlicfile leaves it for a KAI licence of this year
+        private Form1 window(string zip, params string[] entries) {
+            string y = DateTime.Now.Year.ToString();
+            string d = Path.Combine(srv.dir, "samples", "autodvd", y);
+            Directory.CreateDirectory(d);
+            using (ZipArchive za = ZipFile.Open(Path.Combine(d, zip), ZipArchiveMode.Create)) {
+                foreach (string e in entries) {
+                    using (StreamWriter w = new StreamWriter(za.CreateEntry(e).Open())) { w.Write("data of " + e); }
+                }
+            }
+            string root = Util.newdir();
+            File.WriteAllText(Path.Combine(root, "inttoolini.dat"), "proxyhost,http://127.0.0.1:" + srv.port + "\n");
+            Form1 f = new Form1();
+            f.cor.notsave = true;
+            f.cor.jp = false;
+            f.cor.root = root;
+            f.Show();
+            Util.netsetting(f.cor, root);
+            f.cor.wkdirdefaute = false;
+            f.cor.wkdir = Util.newdir();
+            f.lic.adddir = "/autodvd/" + y;
+            f.lic.licdir = "KAI" + y + "\\" + zip;
+            f.cor.subdir = "KAI" + y;
+            return f;
+        }
+
+        [Fact]
+        public void download_fetches_and_unpacks_into_the_product_folder() {
+            using (Form1 f = window("Kaisen32.zip", "a.txt", "sub/b.txt")) {
+                Assert.True(f.download());
+                string d = Path.Combine(f.cor.wkdir, f.cor.subdir);
+                Assert.Equal("data of a.txt", File.ReadAllText(Path.Combine(d, "a.txt")));
+                Assert.Equal("data of sub/b.txt", File.ReadAllText(Path.Combine(d, "sub", "b.txt")));
+                Assert.Equal("Download end", f.Controls["label3"].Text);
+                Assert.False(f.Controls["progressBar2"].Visible);
+            }
+        }
+
+        [Fact]
+        public void zip_entry_outside_the_folder_is_not_written() {
+            using (Form1 f = window("Evil.zip", "../evil.txt", "ok.txt")) {
+                Assert.True(f.download());
+                Assert.True(File.Exists(Path.Combine(f.cor.wkdir, f.cor.subdir, "ok.txt")));
+                Assert.False(File.Exists(Path.Combine(f.cor.wkdir, "evil.txt")));
+                Assert.False(File.Exists(Path.Combine(f.cor.wkdir, f.cor.subdir, "evil.txt")));
+            }
+        }
+    }
+}
