@@ -142,6 +142,7 @@ namespace DravaRio {
             this.button4.Size = new System.Drawing.Size(75, 23);
             this.button4.TabIndex = 5;
             this.button4.Text = "Burn";
+            this.button4.Click += new System.EventHandler(this.button4_Click);
             // 
             // button5
             // 
@@ -258,6 +259,11 @@ namespace DravaRio {
             return cor.wkdir;
         }
 
+        // 製品フォルダ
+        internal string prodir() {
+            return workdir() + "\\" + cor.subdir;
+        }
+
         private void checkBox1_CheckedChanged(object sender, EventArgs e) {
             cor.wkdirdefaute = checkBox1.Checked;
             textBox1.Enabled = !checkBox1.Checked;
@@ -296,10 +302,17 @@ namespace DravaRio {
             cor.downstop = true;
         }
 
+        private void button4_Click(object sender, EventArgs e) {
+            if (cor.burn(prodir())) {
+                if (cor.jp) { MessageBox.Show("書き込みました"); } else { MessageBox.Show("Burn completed"); }
+            } else {
+                if (cor.jp) { MessageBox.Show("書き込みできませんでした", "エラー", MessageBoxButtons.OK, MessageBoxIcon.Error); } else { MessageBox.Show("Burn failed", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error); }
+            }
+        }
+
         private void button5_Click(object sender, EventArgs e) {
-            string d = workdir() + "\\" + cor.subdir;
-            if (Directory.Exists(d)) {
-                cor.DelDir(d, true);
+            if (Directory.Exists(prodir())) {
+                cor.DelDir(prodir(), true);
             }
         }
 

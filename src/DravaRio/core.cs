@@ -77,6 +77,11 @@ namespace DravaRio
         private long compressedSize = 0;
         private string compressedFileName;
         internal bool _comp = false;
+        private BackgroundWorker burnFile;
+        private BurnData burnData;
+        private string _bdir = "";
+        private bool _bcomp = false;
+        private bool _bok = false;
         internal core()
         {
             try
@@ -283,6 +288,122 @@ namespace DravaRio
                 long p = e.BytesTransferred * prg3.Maximum / e.TotalBytesToTransfer;
                 extractFile.ReportProgress((int)p);
             }
+        }
+        // フォルダをディスクに書き込む(最初のレコーダー)
+        internal bool burn(string dir)
+        {
+            _bdir = dir;
+            _bcomp = false;
+            _bok = false;
+            burnData = new BurnData();
+            if (prg != null)
+            {
+                prg.Value = 0;
+                prg.Visible = true;
+            }
+            if (lb != null)
+            {
+                lb.Text = "";
+                lb.Visible = true;
+            }
+            burnFile = new BackgroundWorker();
+            burnFile.DoWork += BurnFile_DoWork;
+            burnFile.ProgressChanged += BurnFile_ProgressChanged;
+            burnFile.RunWorkerCompleted += BurnFile_RunWorkerCompleted;
+            burnFile.WorkerReportsProgress = true;
+            burnFile.RunWorkerAsync();
+            while (!_bcomp)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(100);
+            }
+            return _bok;
+        }
+        private void BurnFile_DoWork(object sender, DoWorkEventArgs e)
+        {
+            try
+            {
+                MsftDiscMaster2 dm = new MsftDiscMaster2();
+                MsftDiscRecorder2 rec = new MsftDiscRecorder2();
+                burnData.uniqueRecorderId = dm[0];
+                rec.InitializeDiscRecorder(burnData.uniqueRecorderId);
+                burnData.task = BURN_MEDIA_TASK.BURN_MEDIA_TASK_FILE_SYSTEM;
+                if (jp) { burnData.statusMessage = "イメージ作成中"; } else { burnData.statusMessage = "Creating image"; }
+                burnFile.ReportProgress(0, burnData);
+
+                MsftFileSystemImage fsi = new MsftFileSystemImage();
+                fsi.ChooseImageDefaults(rec);
+                fsi.VolumeName = subdir;
+                fsi.Root.AddTree(_bdir, false);
+                var stream = fsi.CreateResultImage().ImageStream;
+
+                MsftDiscFormat2Data fmt = new MsftDiscFormat2Data();
+                fmt.Recorder = rec;
+                fmt.ClientName = myname;
+                burnData.task = BURN_MEDIA_TASK.BURN_MEDIA_TASK_WRITING;
+                fmt.Update += Fmt_Update;
+                fmt.Write(stream);
+                fmt.Update -= Fmt_Update;
+                _bok = true;
+            }
+            catch (Exception w)
+            {
+                System.Diagnostics.Debug.Print(w.Message);
+            }
+        }
+        private void Fmt_Update(object sender, object progress)
+        {
+            IDiscFormat2DataEventArgs ev = (IDiscFormat2DataEventArgs)progress;
+            BurnData bd = new BurnData();
+            bd.uniqueRecorderId = burnData.uniqueRecorderId;
+            bd.task = burnData.task;
+            bd.elapsedTime = ev.ElapsedTime;
+            bd.remainingTime = ev.RemainingTime;
+            bd.totalTime = ev.TotalTime;
+            bd.currentAction = ev.CurrentAction;
+            bd.startLba = ev.StartLba;
+            bd.sectorCount = ev.SectorCount;
+            bd.lastReadLba = ev.LastReadLba;
+            bd.lastWrittenLba = ev.LastWrittenLba;
+            bd.totalSystemBuffer = ev.TotalSystemBuffer;
+            bd.usedSystemBuffer = ev.UsedSystemBuffer;
+            bd.freeSystemBuffer = ev.FreeSystemBuffer;
+            long p = 0;
+            if (bd.sectorCount > 0)
+            {
+                p = (bd.lastWrittenLba - bd.startLba) * 100 / bd.sectorCount;
+            }
+            string[] msg = { "Validating media", "Formatting media", "Initializing hardware", "Calibrating power", "Writing", "Finalizing", "Burn end", "Verifying" };
+            if (jp)
+            {
+                msg = new string[] { "メディア確認中", "フォーマット中", "ドライブ初期化中", "出力調整中", "書き込み中", "仕上げ中", "書き込み完了", "検証中" };
+            }
+            bd.statusMessage = msg[(int)bd.currentAction];
+            if (bd.currentAction == IMAPI_FORMAT2_DATA_WRITE_ACTION.IMAPI_FORMAT2_DATA_WRITE_ACTION_WRITING_DATA)
+            {
+                bd.statusMessage += ":" + p.ToString() + "%";
+            }
+            burnFile.ReportProgress((int)p, bd);
+        }
+        private void BurnFile_ProgressChanged(object sender, ProgressChangedEventArgs e)
+        {
+            BurnData bd = (BurnData)e.UserState;
+            if (prg != null)
+            {
+                prg.Value = e.ProgressPercentage * prg.Maximum / 100;
+            }
+            if (lb != null)
+            {
+                lb.Text = bd.statusMessage;
+            }
+        }
+        private void BurnFile_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            if (prg != null)
+            {
+                prg.Visible = false;
+            }
+            _bcomp = true;
         }
         private void netsetting()
         {
