@@ -7,22 +7,9 @@ using Xunit;
 
 namespace DravaRio.Tests {
     public class BurnTests {
-        // the main window behind the licence check, with its product folder as getlicfile sets it
-        private static Form1 window() {
-            Form1 f = new Form1();
-            f.cor.notsave = true;
-            f.cor.jp = false;
-            f.cor.root = Util.newdir();
-            f.Show();
-            f.cor.wkdirdefaute = false;
-            f.cor.wkdir = Util.newdir();
-            f.cor.subdir = "KAI" + DateTime.Now.Year;
-            return f;
-        }
-
         [Fact]
         public void burn_writes_the_product_folder_to_the_disc_with_progress() {
-            using (Form1 f = window()) {
+            using (Form1 f = Util.window(Util.newdir())) {
                 string d = Path.Combine(f.cor.wkdir, f.cor.subdir);
                 Directory.CreateDirectory(Path.Combine(d, "sub"));
                 File.WriteAllText(Path.Combine(d, "a.txt"), "A");
@@ -44,7 +31,7 @@ namespace DravaRio.Tests {
 
         [Fact]
         public void burn_of_a_missing_folder_fails() {
-            using (Form1 f = window()) {
+            using (Form1 f = Util.window(Util.newdir())) {
                 Assert.False(f.cor.burn(f.prodir()));
             }
         }

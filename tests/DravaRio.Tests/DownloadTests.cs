@@ -55,17 +55,10 @@ namespace DravaRio.Tests {
             }
             string root = Util.newdir();
             File.WriteAllText(Path.Combine(root, "inttoolini.dat"), "proxyhost,http://127.0.0.1:" + srv.port + "\n");
-            Form1 f = new Form1();
-            f.cor.notsave = true;
-            f.cor.jp = false;
-            f.cor.root = root;
-            f.Show();
+            Form1 f = Util.window(root);
             Util.netsetting(f.cor, root);
-            f.cor.wkdirdefaute = false;
-            f.cor.wkdir = Util.newdir();
             f.lic.adddir = "/autodvd/" + y;
             f.lic.licdir = "KAI" + y + "\\" + zip;
-            f.cor.subdir = "KAI" + y;
             return f;
         }
 

@@ -20,6 +20,20 @@ namespace DravaRio.Tests {
             return d;
         }
 
+        // the main window in a program folder with no licence file, its product folder then set as
+        // getlicfile sets it for a KAI licence of this year, in a work folder of its own
+        internal static Form1 window(string root) {
+            Form1 f = new Form1();
+            f.cor.notsave = true;
+            f.cor.jp = false;
+            f.cor.root = root;
+            f.Show();
+            f.cor.wkdirdefaute = false;
+            f.cor.wkdir = newdir();
+            f.cor.subdir = "KAI" + DateTime.Now.Year;
+            return f;
+        }
+
         // the program folder's inttoolini.dat, read as core's constructor reads it beside DravaRio.exe
         internal static void netsetting(core cor, string dir) {
             cor.root = dir;
