@@ -196,6 +196,7 @@ namespace DravaRio
                     Application.DoEvents();
                 }
                 System.IO.Compression.ZipFile.ExtractToDirectory(zip, tgdir);
+                _comp = true;
                 if (lb3 != null)
                 {
                     lb3.Visible = false;
@@ -789,11 +790,11 @@ namespace DravaRio
                 if (!sync) { comp = false; }
                 netid = wwwid;
                 netpass = wwwpass;
-                getweb(getData, ofile);
+                if (!getweb(getData, ofile)) { comp = true; }
                 netid = "";
                 netpass = "";
                 rtn = File.Exists(ofile);
-                if (!rtn || !comp)
+                if (rtn || !comp)
                 {
                     tic = 0;
                     while (!comp && prg != null)
@@ -803,7 +804,8 @@ namespace DravaRio
                     }
                     Application.DoEvents();
                     System.Threading.Thread.Sleep(100);
-                    if (ofile.ToLower().EndsWith(".zip"))
+                    rtn = File.Exists(ofile);
+                    if (rtn && ofile.ToLower().EndsWith(".zip"))
                     {
                         _comp = false;
                         unzip(ofile, Path.GetDirectoryName(ofile));
@@ -1004,7 +1006,7 @@ namespace DravaRio
                 lb2.Visible = false;
             }
             sw.Reset();
-            if (e.Cancelled && File.Exists(dwnfile))
+            if ((e.Cancelled || e.Error != null) && File.Exists(dwnfile))
             {
                 File.Delete(dwnfile);
             }

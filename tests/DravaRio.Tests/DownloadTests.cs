@@ -43,12 +43,17 @@ namespace DravaRio.Tests {
             this.srv = srv;
         }
 
+        // the package's file on the stand-in server
+        private string pkg(string zip) {
+            string d = Path.Combine(srv.dir, "samples", "autodvd", DateTime.Now.Year.ToString());
+            Directory.CreateDirectory(d);
+            return Path.Combine(d, zip);
+        }
+
         // the main window behind the licence check, as getlicfile leaves it for a KAI licence of this year
         private Form1 window(string zip, params string[] entries) {
             string y = DateTime.Now.Year.ToString();
-            string d = Path.Combine(srv.dir, "samples", "autodvd", y);
-            Directory.CreateDirectory(d);
-            using (ZipArchive za = ZipFile.Open(Path.Combine(d, zip), ZipArchiveMode.Create)) {
+            using (ZipArchive za = ZipFile.Open(pkg(zip), ZipArchiveMode.Create)) {
                 foreach (string e in entries) {
                     using (StreamWriter w = new StreamWriter(za.CreateEntry(e).Open())) { w.Write("data of " + e); }
                 }
@@ -81,6 +86,34 @@ namespace DravaRio.Tests {
                 Assert.True(File.Exists(Path.Combine(f.cor.wkdir, f.cor.subdir, "ok.txt")));
                 Assert.False(File.Exists(Path.Combine(f.cor.wkdir, "evil.txt")));
                 Assert.False(File.Exists(Path.Combine(f.cor.wkdir, f.cor.subdir, "evil.txt")));
+            }
+        }
+
+        [Fact]
+        public void sync_download_unpacks_too() {
+            using (Form1 f = window("Sync.zip", "a.txt")) {
+                f.cor.prg = null;
+                f.cor.prg3 = null;
+                Assert.True(f.cor.getrvmx(f.workdir() + "\\" + f.lic.licdir, f.lic.adddir, true));
+                Assert.Equal("data of a.txt", File.ReadAllText(Path.Combine(f.prodir(), "a.txt")));
+            }
+        }
+
+        // a package the server doesn't hold, and one stopped as its download starts
+        [Fact]
+        public void download_that_does_not_arrive_fails_and_unpacks_nothing() {
+            using (Form1 f = window("Gone.zip"))
+            using (Form1 g = window("Stop.zip")) {
+                File.Delete(pkg("Gone.zip"));
+                using (FileStream fs = File.OpenWrite(pkg("Stop.zip"))) { fs.SetLength(1L << 30); }
+                g.Controls["progressBar1"].VisibleChanged += (s, e) => g.cor.downstop = true;
+                foreach (Form1 w in new[] { f, g }) {
+                    bool unpacked = false;
+                    w.Controls["progressBar2"].VisibleChanged += (s, e) => unpacked = true;
+                    Assert.False(w.download());
+                    Assert.False(unpacked);
+                    Assert.False(File.Exists(Path.Combine(w.workdir(), w.lic.licdir)));
+                }
             }
         }
     }
