@@ -57,7 +57,15 @@ namespace IMAPI2.Interop
                     int cookie;
                     m_connectionPoint.Advise(dsh, out cookie);
                     dsh.Cookie = cookie;
-                    m_aEventSinkHelpers.Add(dsh.UpdateDelegate, dsh);
+                    try
+                    {
+                        m_aEventSinkHelpers.Add(dsh.UpdateDelegate, dsh);
+                    }
+                    catch (ArgumentException)
+                    {
+                        m_connectionPoint.Unadvise(cookie);
+                        throw;
+                    }
                 }
             }
             remove
