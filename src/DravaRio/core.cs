@@ -21,7 +21,7 @@ namespace DravaRio
     internal class core
     {
         internal int ver = 2023;
-        internal int osb = 64;
+        internal int osb = 32;
         internal string myparent = "";
         internal string root = "";
         internal string mydir = "";
