@@ -219,8 +219,8 @@ namespace DravaRio
 
         private void ExtractFile_ProgressChanged(object sender, System.ComponentModel.ProgressChangedEventArgs e)
         {
-            float p = ((float)e.ProgressPercentage * (float)compressedSize + (float)extractedSizeTotal * (float)prg3.Maximum) / (float)fileSize;
-            if (p > (float)prg3.Maximum) { p = (float)prg3.Maximum; }
+            float p = ((float)e.ProgressPercentage * compressedSize + (float)extractedSizeTotal * prg3.Maximum) / fileSize;
+            if (p > prg3.Maximum) { p = prg3.Maximum; }
             prg3.Value = (int)p;
 
             if (lb3 != null)
@@ -673,7 +673,7 @@ namespace DravaRio
                     for (int i = 0; i < fss.Count; i++)
                     {
                         p += leg;
-                        if (p > (float)prg.Maximum) { p = (float)prg.Maximum; }
+                        if (p > prg.Maximum) { p = prg.Maximum; }
                         prg.Value = (int)p;
                         try
                         {
@@ -705,7 +705,7 @@ namespace DravaRio
                         try
                         {
                             p += leg;
-                            if (p > (float)prg.Maximum) { p = (float)prg.Maximum; }
+                            if (p > prg.Maximum) { p = prg.Maximum; }
                             prg.Value = (int)p;
                             System.IO.Directory.Delete(dss[i]);
                             dss.RemoveAt(i);
@@ -953,7 +953,7 @@ namespace DravaRio
             }
             if (lb != null)
             {
-                double p = (((double)e.BytesReceived * 100d) / (double)e.TotalBytesToReceive);
+                double p = e.BytesReceived * 100d / e.TotalBytesToReceive;
                 if (jp)
                 {
                     lb.Text = "ダウンロード " + (((int)(p * 100)) / 100f).ToString() + "% 経過時間=";
