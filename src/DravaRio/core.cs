@@ -105,9 +105,7 @@ namespace DravaRio
             {
                 Directory.CreateDirectory(mydir2);
             }
-            System.Globalization.CultureInfo ci =
-            System.Globalization.CultureInfo.CurrentCulture;
-            if (ci.Name == "ja-JP") { jp = true; } else { jp = false; }
+            if (System.Globalization.CultureInfo.CurrentCulture.Name == "ja-JP") { jp = true; } else { jp = false; }
             test = System.IO.File.Exists(root + "\\DravaRiotest.txt");
             inifile = mydir + "\\" + inifile;
             iniload(inifile,false);
@@ -459,36 +457,29 @@ namespace DravaRio
                     {
                         using (StreamWriter sw = new StreamWriter(root + "\\inttoolini.dat"))
                         {
-                            String tmp = "";
                             if (agent != "")
                             {
-                                tmp = setcode("useragent," + agent);
-                                sw.WriteLine(tmp);
+                                sw.WriteLine(setcode("useragent," + agent));
                             }
                             if (netid != "")
                             {
-                                tmp = setcode("id," + netid);
-                                sw.WriteLine(tmp);
+                                sw.WriteLine(setcode("id," + netid));
                             }
                             if (netpass != "")
                             {
-                                tmp = setcode("pass," + netpass);
-                                sw.WriteLine(tmp);
+                                sw.WriteLine(setcode("pass," + netpass));
                             }
                             if (proxyhost != "")
                             {
-                                tmp = setcode("proxyhost," + proxyhost);
-                                sw.WriteLine(tmp);
+                                sw.WriteLine(setcode("proxyhost," + proxyhost));
                             }
                             if (proxyid != "")
                             {
-                                tmp = setcode("proxyid," + proxyid);
-                                sw.WriteLine(tmp);
+                                sw.WriteLine(setcode("proxyid," + proxyid));
                             }
                             if (proxypass != "")
                             {
-                                tmp = setcode("proxypass," + proxypass);
-                                sw.WriteLine(tmp);
+                                sw.WriteLine(setcode("proxypass," + proxypass));
                             }
                         }
                     }
@@ -724,7 +715,7 @@ namespace DravaRio
         }
         internal bool wwwchk(string ip)
         {
-            bool rtn = false; ;
+            bool rtn = false;
             try
             {
                 string uri = Path.Combine(ip, "btm.html").Replace("\\", "/");
@@ -781,11 +772,9 @@ namespace DravaRio
                 return rtn;
             }
 
-            string getData;
-            int tic;
             try
             {
-                getData = url + wwwdir + adddir + "/" + Path.GetFileName(ofile);
+                string getData = url + wwwdir + adddir + "/" + Path.GetFileName(ofile);
                 comp = true;
                 if (!sync) { comp = false; }
                 netid = wwwid;
@@ -796,7 +785,6 @@ namespace DravaRio
                 rtn = File.Exists(ofile);
                 if (rtn || !comp)
                 {
-                    tic = 0;
                     while (!comp && prg != null)
                     {
                         Application.DoEvents();
@@ -810,7 +798,7 @@ namespace DravaRio
                         _comp = false;
                         unzip(ofile, Path.GetDirectoryName(ofile));
                         
-                        tic = 0;
+                        int tic = 0;
                         while (tic < 600000 && !_comp)
                         {
                             Application.DoEvents();
@@ -867,19 +855,14 @@ namespace DravaRio
                     }
 
                     // プロキシの環境設定
-                    string pu = proxyhost;
-                    if (pu != "")
+                    if (proxyhost != "")
                     {
-                        string p = pu;
-                        if (p != null && p != "")
+                        WebProxy proxy = new WebProxy(proxyhost);
+                        if (proxyid != "")
                         {
-                            WebProxy proxy = new WebProxy(p);
-                            if (proxyid != "")
-                            {
-                                proxy.Credentials = new NetworkCredential(proxyid, proxypass);
-                            }
-                            wc.Proxy = proxy;
+                            proxy.Credentials = new NetworkCredential(proxyid, proxypass);
                         }
+                        wc.Proxy = proxy;
                     }
 
                     System.Net.ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
