@@ -5,8 +5,6 @@ using System.Runtime.InteropServices;
 using System.Runtime.InteropServices.ComTypes;
 using System.Diagnostics;
 using System.Threading;
-using Task = System.Threading.Tasks.Task;
-using StackTrace = System.Diagnostics.StackTrace;
 using System.Collections;
 using System.Windows.Forms;
 
