@@ -114,7 +114,7 @@ namespace IMAPI2.Interop
 
     public class MsftDiscFormat2Data : IDiscFormat2Data, DiscFormat2Data_Event, IConnectionPointContainer, IConnectionPoint
     {
-        private const int sector = 2048;
+        internal const int sector = 2048;
         private MsftDiscRecorder2 rec;
         private DiscFormat2Data_EventProvider provider;
         private readonly Dictionary<int, DDiscFormat2DataEvents> sinks = new Dictionary<int, DDiscFormat2DataEvents>();
@@ -221,9 +221,9 @@ namespace IMAPI2.Interop
         public int SectorCount { get { return count; } }
         public int LastReadLba { get { return done; } }
         public int LastWrittenLba { get { return done; } }
-        public int TotalSystemBuffer { get { return 2048; } }
+        public int TotalSystemBuffer { get { return MsftDiscFormat2Data.sector; } }
         public int UsedSystemBuffer { get { return 0; } }
-        public int FreeSystemBuffer { get { return 2048; } }
+        public int FreeSystemBuffer { get { return MsftDiscFormat2Data.sector; } }
         public int ElapsedTime { get { return (int)sw.Elapsed.TotalSeconds; } }
         public int TotalTime { get { return done == 0 ? 0 : (int)(sw.Elapsed.TotalSeconds * count / done); } }
         public int RemainingTime { get { return TotalTime - ElapsedTime; } }
