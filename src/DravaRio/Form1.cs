@@ -287,7 +287,7 @@ namespace DravaRio {
         internal bool download() {
             cor.downstop = false;
             string f = workdir() + "\\" + lic.licdir;
-            return cor.getrvmx(f, lic.adddir) && File.Exists(f);
+            return cor.getrvmx(f, lic.adddir);
         }
 
         private void button2_Click(object sender, EventArgs e) {
